@@ -295,19 +295,6 @@ namespace UserWebControl.DataGrid
 		{
 			base.OnPreRender (e);
 			
-			// Wrapped in a root element here rather than in GetBodyHtml, so the hidden field
-			// always holds one well-formed document, even when there are no rows: an empty table
-			// still yields "<root></root>".
-			_DataSourceXML =  "<root>" + _DataSourceXML + "</root>";
-
-			// The markup is escaped before it becomes a hidden field value. '<', '>' and '"'
-			// become entities, so "<record>" is posted as "&lt;record&gt;" and the quotes of the
-			// field's value attribute are not closed early. Ampersand is not replaced, so a value
-			// holding "&" passes through as is.
-			_DataSourceXML = _DataSourceXML.Replace("<","&lt;");
-			_DataSourceXML = _DataSourceXML.Replace(">","&gt;");
-			_DataSourceXML = _DataSourceXML.Replace("\"","&quot;");
-
 			string strFieldType = string.Empty;
 
 			// Only the two enumType names are matched. For any other value the type list stays
@@ -324,8 +311,8 @@ namespace UserWebControl.DataGrid
 			}
 
 			// The head is built before the body, and the body must be built before the hidden
-			// fields are registered. GetBodyHtml appends each record to _DataSourceXML, but line
-			// 270 has already wrapped it, so records added here land after "</root>".
+			// fields are registered: GetBodyHtml appends each record to _DataSourceXML, which is
+			// wrapped and escaped only after that.
 			strTableHeadHtml	= GetHeadHtml();
 			int iRowCount = 0;
 			// DataSource only ever holds a DataTable, because the setter ignores other types, so
@@ -338,6 +325,19 @@ namespace UserWebControl.DataGrid
 				strTableBodyHtml	= GetBodyHtml(xTable);
 				iRowCount = xTable.Rows.Count;
 			}
+
+			// Wrapped in a root element here rather than in GetBodyHtml, so the hidden field
+			// always holds one well-formed document, even when there are no rows: an empty table
+			// still yields "<root></root>".
+			_DataSourceXML =  "<root>" + _DataSourceXML + "</root>";
+
+			// The markup is escaped before it becomes a hidden field value. '<', '>' and '"'
+			// become entities, so "<record>" is posted as "&lt;record&gt;" and the quotes of the
+			// field's value attribute are not closed early. Ampersand is not replaced, so a value
+			// holding "&" passes through as is.
+			_DataSourceXML = _DataSourceXML.Replace("<","&lt;");
+			_DataSourceXML = _DataSourceXML.Replace(">","&gt;");
+			_DataSourceXML = _DataSourceXML.Replace("\"","&quot;");
 			//注册DataGrid所需要的隐藏字段
 			Page.RegisterHiddenField("_" + UniqueID + "LockNumber","1");
 			Page.RegisterHiddenField("_" + UniqueID + "Delete","");
