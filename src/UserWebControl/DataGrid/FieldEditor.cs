@@ -12,7 +12,7 @@ namespace UserWebControl.DataGrid
 	DefaultProperty("Text"), 
 	ToolboxData("<{0}:FieldEditor runat=server></{0}:FieldEditor>")
 	]
-	public class FieldEditor : System.Web.UI.WebControls.WebControl , IPostBackDataHandler
+	public class FieldEditor : System.Web.UI.WebControls.WebControl , IPostBackDataHandler, IPostBackEventHandler
 	{
 		public delegate void ButtonEventHandler(object sender, String ButtonName);
 		public event ButtonEventHandler ButtonClick;
@@ -87,7 +87,7 @@ namespace UserWebControl.DataGrid
 				if (ViewState["_button"] == null)
 				{
 					Buttons b = new FieldEditor.Buttons();
-					b.Add("_dataGrid/save.gif","保存");
+					b.Add("/Images/_DataGrid/save.gif","保存");
 					ViewState["_button"] = b;
 				}
 				return (Buttons)ViewState["_button"];
@@ -270,6 +270,19 @@ namespace UserWebControl.DataGrid
 		public void RaisePostDataChangedEvent()
 		{
 		}
+
+		/// <summary>
+		/// 工具栏按钮回传，参数为 "ButtonClick,按钮名称"
+		/// </summary>
+		public void RaisePostBackEvent(string eventArgument)
+		{
+			char[] c = new char[1] { ',' };
+			string[] args = eventArgument.Split(c);
+			if (args[0].ToLower() == "buttonclick")
+			{
+				OnButtonClick(args[1]);
+			}
+		}
 		
 		/// <summary>
 		/// Returning false means RaisePostDataChangedEvent is never called for this control.
@@ -361,14 +374,11 @@ namespace UserWebControl.DataGrid
 					+ "<script language=\"javascript\">var language='" + EncodeScriptString(localCo) + "'</script>");
 			}
 			
-			// The key checked here differs from the key registered on the next line, so this check
-			// never finds a prior block. Each FieldEditor call tries to register
-			// "_DataGrid_Editor", and the page keeps only the first block under that key.
 			if (!Page.IsClientScriptBlockRegistered("_DataGrid_FieldEditor"))
 			{
 				string sEdit = string.Empty 
 					+ "<script language=\"javascript\" src=\"/Images/_DataGrid/FieldEditor.js\"></script>";
-				Page.RegisterClientScriptBlock("_DataGrid_Editor",sEdit);
+				Page.RegisterClientScriptBlock("_DataGrid_FieldEditor",sEdit);
 			}
 		}
 
@@ -393,7 +403,7 @@ namespace UserWebControl.DataGrid
 				//数字列
 				strTableBodyHtml = strTableBodyHtml	+ "<td nowrap  style=\"width:20px;" + sBorder + ";cursor:hand\" align=center"
 																							+ " onclick=\"_DataGridFieldEditorSelectRow(this,'" + UniqueID + "');\">"
-																						+  ((i==0)?"<img src=\"_dataGrid/select.gif\">":"&nbsp;") 
+																						+  ((i==0)?"<img src=\"/Images/_DataGrid/select.gif\">":"&nbsp;") 
 																						+  "</td>";
 
 				//字段名称
