@@ -40,6 +40,18 @@ namespace UserWebControl.DataGrid
             {
                 ViewState["_body"] = value;
             }
+            get
+            {
+                object STemp = ViewState["_body"];
+                if (STemp == null)
+                {
+                    return string.Empty;
+                }
+                else
+                {
+                    return (string)STemp;
+                }
+            }
         }
 
         private string _THeight = string.Empty;
@@ -168,7 +180,42 @@ namespace UserWebControl.DataGrid
         /// </summary>
         private string getTableBody()
         {
-            return string.Empty;
+            if (Body.Equals(string.Empty))
+            {
+                return string.Empty;
+            }
+            string information = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #EFEFDE solid;border-right:1 #EFEFDE solid;";
+            XmlDocument xmldoc = new XmlDocument();
+            xmldoc.XmlResolver = null;
+            // Body 为若干并列的行节点，加根节点后解析
+            xmldoc.LoadXml("<root>" + Body + "</root>");
+            XmlNodeList xmlList = xmldoc.DocumentElement.ChildNodes;
+            string strInformation = string.Empty;
+            for (int j = 0; j < xmlList.Count; j++)
+            {
+                if (xmlList.Item(j).HasChildNodes)
+                {
+                    strInformation += "<tr style=\"height:24px;\">" +
+                        "<td nowrap style=\"width:20px;" + information + "\" align=center>" + (j + 1) + "</td>";
+                    // _maxCount 含序号列，故数据列少一个；子节点不足的行以空单元格补齐
+                    for (int i = 0; i < _maxCount - 1; i++)
+                    {
+                        if (i >= xmlList.Item(j).ChildNodes.Count)
+                        {
+                            strInformation += "<td style=\"" + information + "\">&nbsp;</td>";
+                        }
+                        else
+                        {
+                            XmlNode xmlNode = xmlList.Item(j).ChildNodes.Item(i);
+                            strInformation += "<td nowrap style=\"font-size:9pt;" + information + "\">" +
+                                "<input type=\"text\" name=\"_" + this.UniqueID + xmlNode.Name + "\" value=\"" +
+                                HttpUtility.HtmlEncode(xmlNode.InnerText) + "\"></td>";
+                        }
+                    }
+                    strInformation += "</tr>";
+                }
+            }
+            return strInformation;
         }
 
         /// <summary>
@@ -215,7 +262,11 @@ namespace UserWebControl.DataGrid
         {
             base.OnPreRender(e);
 
-            this.Page.IsClientScriptBlockRegistered("_DataGrid_Input");            
+            if (!this.Page.IsClientScriptBlockRegistered("_DataGrid_Input"))
+            {
+                this.Page.RegisterClientScriptBlock("_DataGrid_Input",
+                    "<script language=\"javascript\" src=\"/Images/_DataGrid/TList/TList.js\"></script>");
+            }
         }
 
         protected override void Render(HtmlTextWriter output)
