@@ -166,5 +166,39 @@ namespace UserWebControl.Tests
 			_browser.PostBack("", "");
 			Assert.Contains("FieldEditor Data: &lt;root&gt;&lt;record&gt;&lt;FieldID&gt;Code&lt;/FieldID&gt;", _browser.Result);
 		}
+		[Fact]
+		public void FieldEditor_ToolbarPostsButtonClickAndScriptsStandBesideEditor()
+		{
+			string html = _browser.Get("Default.aspx");
+			Assert.Contains("<img width=16 height=16 src=\"/Images/_DataGrid/save.gif\" align=absmiddle>", html);
+			Assert.Contains("<img src=\"/Images/_DataGrid/select.gif\">", html);
+			Assert.Contains("src=\"/Images/_DataGrid/Editor.js\"", html);
+			Assert.Contains("src=\"/Images/_DataGrid/FieldEditor.js\"", html);
+
+			_browser.PostBack("fields1", "ButtonClick,保存");
+			Assert.Contains("FieldEditor ButtonClick: 保存\n", _browser.Result);
+		}
+
+		[Fact]
+		public void FieldEditor_TypeListFollowsDisplayStyleAndLanguage()
+		{
+			_browser.Get("Default.aspx");
+			Assert.Equal("varchar,numeric", _browser.Hidden("_fields1Type"));
+			_browser.Get("Grid.aspx");
+			Assert.Equal("字符型,数字型,日期型", _browser.Hidden("_fields1Type"));
+		}
+
+		[Fact]
+		public void Input_DrawsHeadAndBodyRowsOfTextBoxes()
+		{
+			_browser.Get("Default.aspx");
+			Assert.Contains("src=\"/Images/_DataGrid/TList/TList.js\"", _browser.Html);
+			string input = _browser.Control("input1");
+			Assert.Matches("<thead id=\"input1_THead\"><tr><td rowspan=2 [^>]*>&nbsp;</td><td nowrap rowspan=2 [^>]*>&nbsp;编号&nbsp;</td><td nowrap rowspan=2 [^>]*>&nbsp;名称&nbsp;</td><td nowrap colspan=2 [^>]*>&nbsp;数量&nbsp;</td></tr><tr><td nowrap rowspan=1 [^>]*>&nbsp;计划&nbsp;</td>", input);
+			string[] rows = Rows(_browser.Html, "input1");
+			Assert.Equal(2, rows.Length);
+			Assert.Equal("1|<input type=\"text\" name=\"_input1a\" value=\"01\">|<input type=\"text\" name=\"_input1b\" value=\"螺丝\">|<input type=\"text\" name=\"_input1c\" value=\"100\">|<input type=\"text\" name=\"_input1d\" value=\"90\">", rows[0]);
+			Assert.Equal("2|<input type=\"text\" name=\"_input1a\" value=\"02\">|<input type=\"text\" name=\"_input1b\" value=\"螺母\">|&nbsp;|&nbsp;", rows[1]);
+		}
 	}
 }
