@@ -1192,8 +1192,7 @@ namespace UserWebControl.DataGrid
                         //复选框全选事件。
                         sb.Append("function _DataGridCheckBoxChooseAll(ControlID)");
                         sb.Append(" \t{");
-                        sb.Append("var str = \"document.all._\"+ControlID+\"ChooseAll\";");
-                        sb.Append("\tvar obj = eval(str);");
+                        sb.Append("\tvar obj = document.getElementsByName(\"_\"+ControlID+\"ChooseAll\");");
                         sb.Append("  obj[0].checked=!obj[0].checked;");
                         sb.Append("  var ev = document.getElementsByName(\"_\"+ControlID+\"Identify\");");
                         sb.Append(" for(i=0;i<ev.length;i++)");
@@ -1206,7 +1205,7 @@ namespace UserWebControl.DataGrid
                         sb.Append("function _DataGridCheckboxClick(ControlID)");
                         sb.Append("{");
                         sb.Append(" window.event.cancelBubble = true;");
-                        sb.Append("\tvar obj = eval(\"document.all._\"+ControlID+\"ChooseAll\");");
+                        sb.Append("\tvar obj = document.getElementsByName(\"_\"+ControlID+\"ChooseAll\");");
                         sb.Append("  var ev = document.getElementsByName(\"_\"+ControlID+\"Identify\");");
                         sb.Append("  var objLength = 0;");
                         sb.Append("  var evLength = 0;");
