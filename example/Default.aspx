@@ -103,7 +103,7 @@
 	<h3>ListTree</h3>
 	<dg:ListTree id="tree1" runat="server" Height="200" Width="600" />
 	<h3>Input</h3>
-	<dg:Input id="input1" runat="server" Height="120" Width="600" />
+	<dg:Input id="input1" runat="server" Height="120" Width="400" />
 </form>
 </body>
 </html>
