@@ -150,7 +150,10 @@ namespace UserWebControl.Tests
 			Assert.Equal(new[] { "1#E6E3CE", "2#FFFFFF", "2#FFFFFF", "1#FFFFFF" }, rows);
 			Assert.Single(Regex.Matches(tree, "openBar.gif\"  align=absmiddle onclick=\"_ImagesToggle\\(this,'tree1'\\);\"").Cast<Match>());
 			Assert.Equal(3, Regex.Matches(tree, "TList/bar.gif").Count);
-			Assert.Equal(new[] { "1", "&nbsp;&nbsp;&nbsp;&nbsp;", "01" }, new[] { Column(_browser.Html, "tree1", 0)[0], Regex.Match(Column(_browser.Html, "tree1", 1)[0], "^(&nbsp;){4}").Value, Regex.Match(Column(_browser.Html, "tree1", 1)[0], "\\d+$").Value });
+			// The first data cell is indented four spaces a level.
+			string[] first = Column(_browser.Html, "tree1", 1);
+			Assert.Matches("^(&nbsp;){4}<img src=\"/Images/_DataGrid/TList/openBar.gif\".*&nbsp;01$", first[0]);
+			Assert.Matches("^(&nbsp;){8}<img src=\"/Images/_DataGrid/TList/bar.gif\".*&nbsp;0101$", first[1]);
 		}
 
 		[Fact]
@@ -166,6 +169,7 @@ namespace UserWebControl.Tests
 			_browser.PostBack("", "");
 			Assert.Contains("FieldEditor Data: &lt;root&gt;&lt;record&gt;&lt;FieldID&gt;Code&lt;/FieldID&gt;", _browser.Result);
 		}
+
 		[Fact]
 		public void FieldEditor_ToolbarPostsButtonClickAndScriptsStandBesideEditor()
 		{
