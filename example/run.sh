@@ -9,7 +9,6 @@ PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1000))}
 SITE=$(cd "${SITE:-$here}" && pwd)
 tmp=$(mktemp -d)
-chmod 755 "$tmp"
 pids=""
 cleanup() {
 	[ -z "$pids" ] || kill $pids 2>/dev/null || true
