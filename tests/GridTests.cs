@@ -154,6 +154,15 @@ namespace UserWebControl.Tests
 			string[] first = Column(_browser.Html, "tree1", 1);
 			Assert.Matches("^(&nbsp;){4}<img src=\"/Images/_DataGrid/TList/openBar.gif\".*&nbsp;01$", first[0]);
 			Assert.Matches("^(&nbsp;){8}<img src=\"/Images/_DataGrid/TList/bar.gif\".*&nbsp;0101$", first[1]);
+
+			// A flat Head keeps one header row.
+			_browser.Get("Grid.aspx");
+			tree = _browser.Control("tree1");
+			Assert.Matches("<thead id=\"tree1_THead\"><tr><td rowspan=1 [^>]*>&nbsp;</td><td nowrap rowspan=1 [^>]*>&nbsp;Code&nbsp;</td><td nowrap rowspan=1 [^>]*>&nbsp;Name&nbsp;</td></tr></thead>", tree);
+			Assert.Equal(new[] { "1", "2" }, Regex.Matches(tree, "<tr Level='(\\d)'").Cast<Match>().Select(m => m.Groups[1].Value).ToArray());
+			rows = Rows(_browser.Html, "tree1");
+			Assert.Matches("^1\\|(&nbsp;){4}<img .*&nbsp;A\\|East$", rows[0]);
+			Assert.Matches("^2\\|(&nbsp;){8}<img .*&nbsp;A1\\|Port$", rows[1]);
 		}
 
 		[Fact]

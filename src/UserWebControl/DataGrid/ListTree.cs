@@ -25,7 +25,7 @@ namespace UserWebControl.DataGrid
          DefaultValue("")]
         private int _maxCount = 1;
 
-        private int MaxLevel;
+        private int MaxLevel = 1;
         private string _THeight = string.Empty;
         private string _TWidth = string.Empty;
         private ArrayList Color = new ArrayList();
