@@ -117,9 +117,9 @@ function _DataGridFieldEditorButtonOut(td)
 	td.style.backgroundColor = "";
 }
 
-// 工具栏按钮：结束正在进行的编辑，回传 ButtonClick,按钮名称
+// 工具栏按钮：结束正在进行的编辑，再由 DataGrid.js 回传
 function _DataGridFieldEditorButtonClick(title, id)
 {
 	if (_DataGridEndEdit != null) _DataGridEndEdit();
-	__doPostBack(id, "ButtonClick," + title);
+	_DataGridButtonClick(title, id);
 }
