@@ -543,13 +543,13 @@ namespace UserWebControl.DataGrid
             // 已选中项
             string[] SelectedList = (string[])ViewState["_SelectedList"];
 
-            //行颜色
-            string RowBackColor = "#FFFFFF";
-            //序列显示颜色
-            string IdentifyColumn = string.Empty;
-
             for (int i = 0; i < oRoot.Count; i++)
             {
+                //行颜色
+                string RowBackColor = "#FFFFFF";
+                //序列显示颜色
+                string IdentifyColumn = string.Empty;
+
                 if (oRoot.Item(i).HasChildNodes)
                 {
                     // Row 属性的解析。
@@ -675,7 +675,7 @@ namespace UserWebControl.DataGrid
                             }
                             else
                             {
-                                strHtml.Append(oRoot.Item(i).ChildNodes.Item(j).InnerText.Equals(string.Empty) ? "&nbsp;" : oRoot.Item(i).ChildNodes.Item(j).InnerText);
+                                strHtml.Append(oRoot.Item(i).ChildNodes.Item(j).InnerText.Equals(string.Empty) ? "&nbsp;" : System.Web.HttpUtility.HtmlEncode(oRoot.Item(i).ChildNodes.Item(j).InnerText));
                             }
                         }
                         strHtml.Append("</td>");
