@@ -1078,7 +1078,7 @@ namespace UserWebControl.DataGrid
             switch (SortFields.GetSortType(CurrentSortIndex).ToLower())
             {
                 case "int":
-                    StrDataType = "System.Int16";
+                    StrDataType = "System.Int32";
                     break;
                 case "datatime":
                     StrDataType = "System.DateTime";
@@ -1103,7 +1103,7 @@ namespace UserWebControl.DataGrid
             objTable.Columns.Add(objColumn);
 
             objColumn = new System.Data.DataColumn();
-            objColumn.DataType = System.Type.GetType("System.Int16");
+            objColumn.DataType = System.Type.GetType("System.Int32");
             objColumn.ColumnName = "Index";
             objTable.Columns.Add(objColumn);
 
@@ -1135,7 +1135,7 @@ namespace UserWebControl.DataGrid
             sb.Append("<root>");
             for (int i = 0; i < myView.Count; i++)
             {
-                sb.Append(XmlList.Item(Convert.ToInt16(myView[i]["Index"].ToString())).OuterXml);
+                sb.Append(XmlList.Item(Convert.ToInt32(myView[i]["Index"].ToString())).OuterXml);
             }
             sb.Append("</root>");
             return sb.ToString();
