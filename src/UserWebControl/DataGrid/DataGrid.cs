@@ -1166,7 +1166,7 @@ namespace UserWebControl.DataGrid
             XmlList = GetDataSource().DocumentElement.ChildNodes;
 
             //进入表头标题区,动态生成标题.
-            strTableHeadHtml = GetHeadHtml(XmlList.Item(0).ChildNodes);
+            strTableHeadHtml = GetHeadHtml(XmlList.Count > 0 ? XmlList.Item(0).ChildNodes : XmlList);
 
             //进入显示表格数据区
             strTableBodyHtml = GetBodyHtml(XmlList);

@@ -166,14 +166,14 @@ namespace UserWebControl.DataGrid.Editor
 		{
 			base.OnPreRender (e);
 
-			// Throws if the document has no root or the root has no first record, because Item(0)
-			// would be null.
+			// Throws if the document has no root. A root with no records gives a head of the
+			// number column only and an empty body.
 			XmlDocument oRoot  = GetDataSource();
 			
 			XmlNodeList XmlList = oRoot.DocumentElement.ChildNodes;
 			
 			//表头
-			strTableHeadHtml = GetHeadHtml(XmlList.Item(0).ChildNodes);
+			strTableHeadHtml = GetHeadHtml(XmlList.Count > 0 ? XmlList.Item(0).ChildNodes : XmlList);
 
 			strTableBodyHtml = GetBodyHtml(XmlList);
 
