@@ -1175,7 +1175,7 @@ namespace UserWebControl.DataGrid
             Page.RegisterHiddenField("_" + UniqueID + "RecordCount", RecordCount.ToString());
 
             // 多语言
-            string culture = System.Web.HttpContext.Current.Session["culture"].ToString();
+            string culture = Convert.ToString(System.Web.HttpContext.Current.Session["culture"]);
 
             if (!Page.IsClientScriptBlockRegistered("_DataGrid"))
             {

@@ -32,9 +32,9 @@ namespace UserWebControl.DataGrid
 		protected string GetTitleHtml()
 		{
 
-			// Session["culture"] must exist, otherwise ToString throws before the null check below
-			// can run. An unknown culture keeps the current Language.
-			string culture = HttpContext.Current.Session["culture"].ToString().ToLower();
+			// A missing Session["culture"] reads as an empty string; a missing or unknown culture
+			// keeps the current Language.
+			string culture = Convert.ToString(HttpContext.Current.Session["culture"]).ToLower();
 			if(culture!=null)
 			{
 				if(culture=="zh-cn")
@@ -150,7 +150,7 @@ namespace UserWebControl.DataGrid
 		protected override void OnPreRender(EventArgs e)
 		{
 			base.OnPreRender (e);
-			string culture = HttpContext.Current.Session["culture"].ToString();
+			string culture = Convert.ToString(HttpContext.Current.Session["culture"]);
 			if(!this.Page.IsClientScriptBlockRegistered("_DataGridPage"))
 			{
 				string  html_out_str = "" +

@@ -362,8 +362,8 @@ namespace UserWebControl.DataGrid
 
 			//引用文件的clientscript段代码
 			string localCo;
-			// Session["culture"] must be set before rendering, or ToString throws on null.
-			localCo = System.Web.HttpContext.Current.Session["culture"].ToString();
+			// A missing Session["culture"] reads as an empty string.
+			localCo = Convert.ToString(System.Web.HttpContext.Current.Session["culture"]);
 
 			// The DataGrid script block is shared under the "_DataGrid" key, so several grids on
 			// one page emit it, and its language variable, only once.
