@@ -1183,7 +1183,7 @@ namespace UserWebControl.DataGrid
                     "<script language=\"javascript\">var language='" + culture + "'</script>");
             }
 
-            if (!Page.IsClientScriptBlockRegistered("_DataGridIsCheckBox") && Identify > 0)
+            if (!Page.IsClientScriptBlockRegistered("_DataGridIsCheckBox" + IdentifyStyle) && Identify > 0)
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 switch (IdentifyStyle)
@@ -1233,7 +1233,7 @@ namespace UserWebControl.DataGrid
                         sb.Append("}");
                         break;
                 }
-                Page.RegisterClientScriptBlock("_DataGridIsCheckBox", "<script>" + sb + "</script>");
+                Page.RegisterClientScriptBlock("_DataGridIsCheckBox" + IdentifyStyle, "<script>" + sb + "</script>");
             }
         }
         #endregion
