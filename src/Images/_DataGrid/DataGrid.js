@@ -127,10 +127,10 @@ function _DataGridSetText(cell, text)
 	else cell.innerText = text;
 }
 
-// 读取隐藏字段中转义过的 Xml (&lt; &gt; &quot;)
+// 读取隐藏字段中转义过的 Xml (&lt; &gt; &quot; &amp;)
 function _DataGridLoadXml(name)
 {
-	var text = _DataGridField(name).replace(/&lt;/g, "<").replace(/&gt;/g, ">").replace(/&quot;/g, "\"");
+	var text = _DataGridField(name).replace(/&lt;/g, "<").replace(/&gt;/g, ">").replace(/&quot;/g, "\"").replace(/&amp;/g, "&");
 	return new DOMParser().parseFromString(text, "text/xml");
 }
 
@@ -138,7 +138,7 @@ function _DataGridLoadXml(name)
 function _DataGridSaveXml(name, doc)
 {
 	var text = new XMLSerializer().serializeToString(doc);
-	document.getElementsByName(name)[0].value = text.replace(/</g, "&lt;").replace(/>/g, "&gt;").replace(/"/g, "&quot;");
+	document.getElementsByName(name)[0].value = text.replace(/&/g, "&amp;").replace(/</g, "&lt;").replace(/>/g, "&gt;").replace(/"/g, "&quot;");
 }
 
 // 正在编辑的单元格的结束函数

@@ -174,8 +174,8 @@ namespace UserWebControl.DataGrid
 
 
 		/// <summary>
-		/// Cell text is HTML-encoded, but the values written into the XML are not escaped, so a
-		/// '&lt;' or '&amp;' in the data yields XML that does not parse. Columns that do not exist
+		/// Cell text is HTML-encoded and the values written into the XML are XML-escaped, so a
+		/// '&lt;' or '&amp;' in the data still yields XML that parses. Columns that do not exist
 		/// in the table throw ArgumentException.
 		/// </summary>
 		private string GetBodyHtml(DataTable xTable)
@@ -214,11 +214,11 @@ namespace UserWebControl.DataGrid
 
 				_DataSourceXML = _DataSourceXML + "<record>";
 				// The identify column defaults to the field-name column when Identify is empty.
-				_DataSourceXML = _DataSourceXML + "<FieldID>" + xTable.Rows[i][Fields.Identify].ToString() + "</FieldID>";
-				_DataSourceXML = _DataSourceXML + "<FieldName>" + xTable.Rows[i][Fields.FieldName.ColumnName].ToString() + "</FieldName>";
-				_DataSourceXML = _DataSourceXML + "<FieldType>" + xTable.Rows[i][Fields.FieldType.ColumnName].ToString() + "</FieldType>";
-				_DataSourceXML = _DataSourceXML + "<FieldLen>" + xTable.Rows[i][Fields.FieldLen.ColumnName].ToString() + "</FieldLen>";
-				_DataSourceXML = _DataSourceXML + "<FieldDec>" + xTable.Rows[i][Fields.FieldDec.ColumnName].ToString() + "</FieldDec>";
+				_DataSourceXML = _DataSourceXML + "<FieldID>" + System.Security.SecurityElement.Escape(xTable.Rows[i][Fields.Identify].ToString()) + "</FieldID>";
+				_DataSourceXML = _DataSourceXML + "<FieldName>" + System.Security.SecurityElement.Escape(xTable.Rows[i][Fields.FieldName.ColumnName].ToString()) + "</FieldName>";
+				_DataSourceXML = _DataSourceXML + "<FieldType>" + System.Security.SecurityElement.Escape(xTable.Rows[i][Fields.FieldType.ColumnName].ToString()) + "</FieldType>";
+				_DataSourceXML = _DataSourceXML + "<FieldLen>" + System.Security.SecurityElement.Escape(xTable.Rows[i][Fields.FieldLen.ColumnName].ToString()) + "</FieldLen>";
+				_DataSourceXML = _DataSourceXML + "<FieldDec>" + System.Security.SecurityElement.Escape(xTable.Rows[i][Fields.FieldDec.ColumnName].ToString()) + "</FieldDec>";
 				_DataSourceXML = _DataSourceXML + "</record>";
 
 			}
@@ -344,10 +344,11 @@ namespace UserWebControl.DataGrid
 			// still yields "<root></root>".
 			_DataSourceXML =  "<root>" + _DataSourceXML + "</root>";
 
-			// The markup is escaped before it becomes a hidden field value. '<', '>' and '"'
-			// become entities, so "<record>" is posted as "&lt;record&gt;" and the quotes of the
-			// field's value attribute are not closed early. Ampersand is not replaced, so a value
-			// holding "&" passes through as is.
+			// The markup is escaped before it becomes a hidden field value. '&' goes first, so the
+			// entities inside the values stay apart from the rest; then '<', '>' and '"' become
+			// entities, so "<record>" is posted as "&lt;record&gt;" and the quotes of the field's
+			// value attribute are not closed early.
+			_DataSourceXML = _DataSourceXML.Replace("&","&amp;");
 			_DataSourceXML = _DataSourceXML.Replace("<","&lt;");
 			_DataSourceXML = _DataSourceXML.Replace(">","&gt;");
 			_DataSourceXML = _DataSourceXML.Replace("\"","&quot;");

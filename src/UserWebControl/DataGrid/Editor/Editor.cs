@@ -49,7 +49,7 @@ namespace UserWebControl.DataGrid.Editor
 			{
 				// Reverses the escaping done in OnPreRender, in the opposite order, so the posted
 				// text parses as XML again.
-				strValue=strValue.Replace("&lt;","<").Replace("&gt;",">").Replace("&quot;","\"");
+				strValue=strValue.Replace("&lt;","<").Replace("&gt;",">").Replace("&quot;","\"").Replace("&amp;","&");
 				// Only a non-empty post replaces Value; on the first request, or with an empty
 				// field, the existing Value is kept.
 				Value = strValue;
@@ -178,7 +178,7 @@ namespace UserWebControl.DataGrid.Editor
 			strTableBodyHtml = GetBodyHtml(XmlList);
 
 			//设置当前对象数据
-			string newValue = oRoot.DocumentElement.OuterXml.Replace("<","&lt;").Replace(">","&gt;").Replace("\"","&quot;");
+			string newValue = oRoot.DocumentElement.OuterXml.Replace("&","&amp;").Replace("<","&lt;").Replace(">","&gt;").Replace("\"","&quot;");
 			// The XML is escaped so it sits inside the hidden field's value attribute; OnInit
 			// undoes this on postback.
 			this.Page.RegisterHiddenField("_"+this.UniqueID+"Value",newValue);
