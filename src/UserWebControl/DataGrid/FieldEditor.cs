@@ -228,7 +228,7 @@ namespace UserWebControl.DataGrid
 		protected string GetButtonHtml()
 		{
 			string html = "<table cellpadding=\"1\" cellspacing=\"1\"  border=0 >";
-			html = html + "<tr><td width=6><span style=\"background:d4def6;border-right:1px solid buttonshadow;border-left:1px solid buttonhighlight;border-bottom:1px solid buttonshadow;border-top:1px solid buttonhighlight;width:3px;height:21px\"></span></td><td width=4 nowrap ></td>";
+			html = html + "<tr><td width=6><span style=\"background:#d4def6;border-right:1px solid buttonshadow;border-left:1px solid buttonhighlight;border-bottom:1px solid buttonshadow;border-top:1px solid buttonhighlight;width:3px;height:21px\"></span></td><td width=4 nowrap ></td>";
 			for (int i=0;i<Button.Count;i++)
 			{
 				html = html	+ "<td nowrap style=\"font-size:9pt;cursor:hand;color:" + TitleColor + "\" "
