@@ -347,7 +347,7 @@ namespace UserWebControl.DataGrid
 			{
 				if(!base.Height.IsEmpty)
 				{
-					Height="height:"+base.Height.Value.ToString()+";";
+					Height="height:"+base.Height.ToString()+";";
 				}
 			}
 			else
@@ -358,7 +358,7 @@ namespace UserWebControl.DataGrid
 			{
 				if(!base.Width.IsEmpty)
 				{
-					Width="width:"+base.Width.Value.ToString()+";";
+					Width="width:"+base.Width.ToString()+";";
 				}
 			}
 			else

@@ -436,8 +436,8 @@ namespace UserWebControl.DataGrid
 
 			//高度定义
 			string sTableHeight = string.Empty;
-			// ThisHeight takes precedence over the control's Height. Height.Value is written
-			// without a unit, so a Height of 300px becomes "height:300;".
+			// ThisHeight takes precedence over the control's Height, which is written with its
+			// unit, so a Height of 300px becomes "height:300px;".
 			if (!ThisHeight.Equals(string.Empty))
 			{
 				sTableHeight = "height:" + ThisHeight + ";";
@@ -446,13 +446,13 @@ namespace UserWebControl.DataGrid
 			{
 				if (!Height.IsEmpty)
 				{
-					sTableHeight = "height:" + Height.Value.ToString() + ";";
+					sTableHeight = "height:" + Height.ToString() + ";";
 				}
 			}
 			
 			//宽度定义
 			string sTableWidth = string.Empty;
-			// ThisWidth overrides Width in the same way, and Width's unit is dropped here too.
+			// ThisWidth overrides Width in the same way, and Width keeps its unit too.
 			if (!ThisWidth.Equals(string.Empty))
 			{
 				sTableWidth = "width:" + ThisWidth + ";";
@@ -461,7 +461,7 @@ namespace UserWebControl.DataGrid
 			{
 				if (!Width.IsEmpty)
 				{
-					sTableWidth = "width:" + Width.Value.ToString() + ";";
+					sTableWidth = "width:" + Width.ToString() + ";";
 				}
 			}
 			

@@ -286,7 +286,7 @@ namespace UserWebControl.DataGrid
 
             string _Height = string.Empty;
             string _Width = string.Empty;
-            // ThisHeight takes priority over Height. Height.Value is written without its unit.
+            // ThisHeight takes priority over Height, which is written with its unit.
             if (!ThisHeight.Equals(string.Empty))
             {
                 _Height = "height:"+ThisHeight+";";
@@ -295,7 +295,7 @@ namespace UserWebControl.DataGrid
             {
                 if (!Height.IsEmpty)
                 {
-                    _Height = "height:" + Height.Value.ToString() + ";";
+                    _Height = "height:" + Height.ToString() + ";";
                 }               
             }
             // ThisWidth takes priority over Width in the same way.
@@ -307,7 +307,7 @@ namespace UserWebControl.DataGrid
             {
                 if (!Width.IsEmpty)
                 {
-                    _Width = "width:" + Width.Value.ToString() + ";";
+                    _Width = "width:" + Width.ToString() + ";";
                 }
             }
             // The scroll container carries the plain UniqueID, which is the same id passed to the

@@ -312,7 +312,7 @@ namespace UserWebControl.DataGrid
             {
                 if (!this.Height.IsEmpty)
                 {
-                    Height = "height:" + this.Height.Value + ";";
+                    Height = "height:" + this.Height + ";";
                 }
             }
             else
@@ -326,7 +326,7 @@ namespace UserWebControl.DataGrid
             {
                 if (!this.Width.IsEmpty)
                 {
-                    Width = "width:" + this.Width.Value + ";";
+                    Width = "width:" + this.Width + ";";
                 }
             }
             else

@@ -224,7 +224,7 @@ namespace UserWebControl.DataGrid.Editor
 			{
 				if(!base.Height.IsEmpty)
 				{
-					Height="height:"+base.Height.Value.ToString()+";";
+					Height="height:"+base.Height.ToString()+";";
 				}
 			}
 			else
@@ -236,7 +236,7 @@ namespace UserWebControl.DataGrid.Editor
 			{
 				if(!base.Width.IsEmpty)
 				{
-					Width="width:"+base.Width.Value.ToString()+";";
+					Width="width:"+base.Width.ToString()+";";
 				}
 			}
 			else
