@@ -44,6 +44,16 @@ namespace UserWebControl.Tests
 			Assert.Matches("<td  align='right' [^>]*>45</td>", list);
 			Assert.Contains("<Button value=\"新增\" Title=\"新增一条记录\" onclick=\"_DataGridButtonClick('新增','list1')\">新增</Button>", html);
 
+			// A row's colour and identify style stay on that row, markup in a cell shows as text, and a
+			// percentage width keeps its unit.
+			_browser.Get("Grid.aspx");
+			string body = Regex.Match(_browser.Html, "<tbody id=\"list1_TBody\">(.*?)</tbody>").Groups[1].Value;
+			Assert.Equal(new[] { "#FFFFE0", "#FFFFFF" }, Regex.Matches(body, "background:(#\\w+);").Cast<Match>().Select(m => m.Groups[1].Value).ToArray());
+			string[] rows = Rows(_browser.Html, "list1");
+			Assert.Equal("1|&nbsp;|A", rows[0]);
+			Assert.Matches("^2\\|<input type=\"checkbox\" value=\"2\" .*>\\|&lt;i&gt;B&lt;/i&gt;$", rows[1]);
+			Assert.Matches("<div id=\"list1\" [^>]*width:100%;", _browser.Html);
+
 			_browser.Get("Grid.aspx?count=0");
 			foreach (string row in Rows(_browser.Html, "list1"))
 			{
@@ -113,6 +123,8 @@ namespace UserWebControl.Tests
 		[Fact]
 		public void ListPage_TitlesPageCountAndPageChange()
 		{
+			// A session with no culture keeps the default titles.
+			Assert.Contains("title=\"首页\"", _browser.Get("Grid.aspx?noculture=1"));
 			Assert.Contains("title=\"首页\"", _browser.Get("Default.aspx"));
 			Assert.Contains("页数:5&nbsp;记录数:45", _browser.Html);
 			Assert.Contains("頁數:5&nbsp;記錄數:45", _browser.Get("Default.aspx?culture=zh-tw"));
@@ -132,12 +144,18 @@ namespace UserWebControl.Tests
 		public void Editor_PostsEditedValueAndSortsIt()
 		{
 			_browser.Get("Default.aspx");
-			string edited = _browser.Hidden("_editor1Value").Replace("&gt;3&lt;", "&gt;30&lt;");
+			// The field escapes '&' too, so a cell holding "A<01" comes back as it was.
+			string edited = _browser.Hidden("_editor1Value").Replace("&gt;3&lt;", "&gt;40000&lt;").Replace("&gt;A01&lt;", "&gt;A&amp;lt;01&lt;");
 			_browser.PostBack("", "", "_editor1Value", edited, "_editor1IsChange", "true");
-			Assert.Contains("Editor Value: <root><record><ID>1</ID><Code Sort=\"Code\">A02</Code><Qty Sort=\"Qty\" DataType=\"int\">12</Qty></record><record><ID>2</ID><Code>A01</Code><Qty>30</Qty></record></root>\n", _browser.Result);
+			Assert.Contains("Editor Value: <root><record><ID>1</ID><Code Sort=\"Code\">A02</Code><Qty Sort=\"Qty\" DataType=\"int\">12</Qty></record><record><ID>2</ID><Code>A&lt;01</Code><Qty>40000</Qty></record></root>\n", _browser.Result);
 
 			_browser.PostBack("editor1", "OnSort,2", "_editor1Value", edited);
-			Assert.Equal(new[] { "12", "30" }, Column(_browser.Html, "editor1", 2));
+			Assert.Equal(new[] { "12", "40000" }, Column(_browser.Html, "editor1", 2));
+			_browser.PostBack("editor1", "OnSort,2");
+			Assert.Equal(new[] { "A&lt;01", "A02" }, Column(_browser.Html, "editor1", 1));
+
+			// A document with no records draws an empty body.
+			Assert.Contains("<tbody id=\"editor1_TBody\"></tbody>", _browser.Get("Grid.aspx"));
 		}
 
 		[Fact]
@@ -170,13 +188,19 @@ namespace UserWebControl.Tests
 		{
 			_browser.Get("Default.aspx");
 			XmlDocument data = new XmlDocument();
-			data.LoadXml(_browser.Hidden("_fields1Data").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&quot;", "\""));
+			System.Action load = () => data.LoadXml(_browser.Hidden("_fields1Data").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&quot;", "\"").Replace("&amp;", "&"));
+			load();
 			Assert.Equal("root", data.DocumentElement.Name);
 			Assert.Equal(2, data.DocumentElement.SelectNodes("record").Count);
 			Assert.Equal("Price", data.DocumentElement.SelectSingleNode("record[2]/FieldName").InnerText);
 
 			_browser.PostBack("", "");
 			Assert.Contains("FieldEditor Data: &lt;root&gt;&lt;record&gt;&lt;FieldID&gt;Code&lt;/FieldID&gt;", _browser.Result);
+
+			// Values are escaped inside the records, and '&' once more in the field.
+			_browser.Get("Grid.aspx");
+			load();
+			Assert.Equal("R&D", data.DocumentElement.SelectSingleNode("record/FieldName").InnerText);
 		}
 
 		[Fact]
@@ -212,6 +236,7 @@ namespace UserWebControl.Tests
 			Assert.Equal(2, rows.Length);
 			Assert.Equal("1|<input type=\"text\" name=\"_input1a\" value=\"01\">|<input type=\"text\" name=\"_input1b\" value=\"螺丝\">|<input type=\"text\" name=\"_input1c\" value=\"100\">|<input type=\"text\" name=\"_input1d\" value=\"90\">", rows[0]);
 			Assert.Equal("2|<input type=\"text\" name=\"_input1a\" value=\"02\">|<input type=\"text\" name=\"_input1b\" value=\"螺母\">|&nbsp;|&nbsp;", rows[1]);
+			Assert.Matches("<div id=\"input1\" [^>]*width:100%;", _browser.Get("Grid.aspx"));
 		}
 	}
 }

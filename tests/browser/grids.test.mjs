@@ -103,12 +103,12 @@ test("the next-page icon and a pick from the page menu reach PageChange", async 
 test("an edited Editor cell comes back as Value", async () => {
 	await open("Default.aspx");
 	await page.click("#editor1_TBody td:has-text('A02')");
-	await page.fill("#editor1_TBody input", "B09");
+	await page.fill("#editor1_TBody input", "B&09");
 	await page.keyboard.press("Enter");
-	assert.equal(await page.locator("#editor1_TBody tr").first().locator("td").nth(1).innerText(), "B09");
+	assert.equal(await page.locator("#editor1_TBody tr").first().locator("td").nth(1).innerText(), "B&09");
 	assert.equal(await page.inputValue("input[name=_editor1IsChange]"), "true");
 	await postBack(() => page.click("button:has-text('新增')"));
-	assert.match(await result(), /Editor Value: <root><record><ID>1<\/ID><Code Sort="Code">B09<\/Code>/);
+	assert.match(await result(), /Editor Value: <root><record><ID>1<\/ID><Code Sort="Code">B&amp;09<\/Code>/);
 });
 
 test("FieldEditor edits, a filled blank row and a deleted row come back in Data, Insert and Delete", async () => {
