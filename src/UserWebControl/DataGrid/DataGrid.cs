@@ -555,13 +555,13 @@ namespace UserWebControl.DataGrid
                     // Row 属性的解析。
                     if (oRoot.Item(i).Attributes["BackColor"] != null)
                     {
-                        RowBackColor = oRoot.Item(i).Attributes["BackColor"].Value.ToString();
+                        RowBackColor = oRoot.Item(i).Attributes["BackColor"].Value;
                     }
                     // 设置 行首标识列的样式。
                     if (oRoot.Item(i).Attributes["IdentifyColumnStyle"] != null)
                     {
 
-                        IdentifyColumn = oRoot.Item(i).Attributes["IdentifyColumnStyle"].Value.ToString();
+                        IdentifyColumn = oRoot.Item(i).Attributes["IdentifyColumnStyle"].Value;
                     }
                     strHtml.Append("<tr style=\"height:25px;background:" + RowBackColor + ";\">");
                     strHtml.Append("<td nowrap  style=\"width:20px;" + strStyle + "\" align=center>" + (i + 1) + "</td>");
@@ -585,19 +585,19 @@ namespace UserWebControl.DataGrid
                             if (oRoot.Item(i).ChildNodes.Item(j).Attributes["Width"] != null)
                             {
                                 strWidth = "width:expression((" + ThisWidth + "-24)*"
-                                    + oRoot.Item(i).ChildNodes.Item(j).Attributes["Width"].Value.ToString() + ");";
+                                    + oRoot.Item(i).ChildNodes.Item(j).Attributes["Width"].Value + ");";
                             }
                         }
 
                         // 所有行颜色脚本
                         if (oRoot.Item(i).ChildNodes.Item(j).Attributes["BackColor"] != null)
                         {
-                            strColorIdentify = " bgcolor='" + oRoot.Item(i).ChildNodes.Item(j).Attributes["BackColor"].Value.ToString() + "' ";
+                            strColorIdentify = " bgcolor='" + oRoot.Item(i).ChildNodes.Item(j).Attributes["BackColor"].Value + "' ";
                         }
                         // 所有行对齐方式脚本
                         if (oRoot.Item(i).ChildNodes.Item(j).Attributes["Align"] != null)
                         {
-                            strAlignIdentify = " align='" + oRoot.Item(i).ChildNodes.Item(j).Attributes["Align"].Value.ToString() + "' ";
+                            strAlignIdentify = " align='" + oRoot.Item(i).ChildNodes.Item(j).Attributes["Align"].Value + "' ";
                         }
 
                         // 加入颜色与自动列宽表格脚本
@@ -802,7 +802,7 @@ namespace UserWebControl.DataGrid
         /// 按钮项
         /// </summary>
         [Serializable]
-        public class Item : object
+        public class Item
         {
             private string _Img = string.Empty;
             private string _Title = string.Empty;
@@ -1042,7 +1042,7 @@ namespace UserWebControl.DataGrid
                     string strFiledName = XmlList.Item(i).Name;
                     if (XmlList.Item(i).Attributes["ColumnName"] != null)
                     {
-                        strFiledName = XmlList.Item(i).Attributes["ColumnName"].Value.ToString();
+                        strFiledName = XmlList.Item(i).Attributes["ColumnName"].Value;
                     }
                     strHtml.Append(" &nbsp;");
                     if (strField != string.Empty)

@@ -889,7 +889,7 @@ namespace UserWebControl.DataGrid
 			//成员
 			public void Add(Item obj)
 			{
-				List.Add((object)obj);
+				List.Add(obj);
 			}
 			
 			public Item Item(int Index)

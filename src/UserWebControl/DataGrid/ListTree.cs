@@ -231,7 +231,7 @@ namespace UserWebControl.DataGrid
             }
             set
             {
-                this.ViewState["_tbody"] = (object)value;
+                this.ViewState["_tbody"] = value;
             }
         }
         public string Head
@@ -248,7 +248,7 @@ namespace UserWebControl.DataGrid
             }
             set
             {
-                this.ViewState["_thead"] = (object)value;
+                this.ViewState["_thead"] = value;
             }
         }
 

@@ -11,7 +11,7 @@ namespace UserWebControl.DataGrid
 		{
 			// Each child is counted once if it is a leaf, or replaced by the count of its own
 			// leaves. For example, a root holding <a><b/><c/></a><d/> returns 3.
-			for(int i=0;i<(int)xmlNode.ChildNodes.Count;++i)
+			for(int i=0;i<xmlNode.ChildNodes.Count;++i)
 			{
 				if(xmlNode.ChildNodes.Item(i).HasChildNodes)
 				{
