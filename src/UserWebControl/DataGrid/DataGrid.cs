@@ -534,9 +534,8 @@ namespace UserWebControl.DataGrid
         {
             System.Text.StringBuilder strHtml = new System.Text.StringBuilder();
 
-            string strStyle = string.Empty;
             //表格颜色
-            strStyle = strStyle + "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #d8d8d8 solid;border-right:1 #d8d8d8 solid;";
+            string strStyle = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #d8d8d8 solid;border-right:1 #d8d8d8 solid;";
 
             string[] List = (string[])ViewState["_List"];
 
@@ -1159,11 +1158,8 @@ namespace UserWebControl.DataGrid
         protected override void OnPreRender(System.EventArgs e)
         {
             base.OnPreRender(e);
-            XmlNodeList XmlList;
-
             //实例化XML
-
-            XmlList = GetDataSource().DocumentElement.ChildNodes;
+            XmlNodeList XmlList = GetDataSource().DocumentElement.ChildNodes;
 
             //进入表头标题区,动态生成标题.
             strTableHeadHtml = GetHeadHtml(XmlList.Count > 0 ? XmlList.Item(0).ChildNodes : XmlList);

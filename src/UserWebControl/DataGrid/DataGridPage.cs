@@ -207,7 +207,6 @@ namespace UserWebControl.DataGrid
 			{
 				_iseventcall= true;
 				PageNo = Int16.Parse(strval[1]);
-				_iseventcall= true;
 				// The sort field and order are passed on only when a Sort handler is subscribed;
 				// otherwise they are empty strings.
 				if(Sort!=null)

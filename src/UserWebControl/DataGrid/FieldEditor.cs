@@ -152,23 +152,21 @@ namespace UserWebControl.DataGrid
 				  + "<TD nowrap style=\"width:20;" + sBorder + "\">&nbsp;</TD>";
 			
 			//字段名称标题
-			string ColumnTitle,strFieldType,strFieldLen,strFieldDec;
-			ColumnTitle =  sTemp + "<TD align=center nowrap style=\"font-size:9pt;" + sBorder + "\">&nbsp;&nbsp;&nbsp;&nbsp;"
+			sTemp =  sTemp + "<TD align=center nowrap style=\"font-size:9pt;" + sBorder + "\">&nbsp;&nbsp;&nbsp;&nbsp;"
 				+ Fields.FieldName.ColumnTitle + "&nbsp;&nbsp;&nbsp;&nbsp;</td>";
 			
-			strFieldType =  ColumnTitle + "<TD align=center nowrap style=\"font-size:9pt;" 
+			sTemp =  sTemp + "<TD align=center nowrap style=\"font-size:9pt;" 
 			+ sBorder + "\">&nbsp;&nbsp;&nbsp;&nbsp;" + Fields.FieldType.ColumnTitle 
 			+  "&nbsp;&nbsp;&nbsp;&nbsp;" + "</td>";
 
-			strFieldLen =  strFieldType + "<TD align=center nowrap style=\"font-size:9pt;" 
+			sTemp =  sTemp + "<TD align=center nowrap style=\"font-size:9pt;" 
 				+ sBorder + "\">&nbsp;&nbsp;&nbsp;&nbsp;" + Fields.FieldLen.ColumnTitle 
 				+  "&nbsp;&nbsp;&nbsp;&nbsp;" + "</td>";
 
-			strFieldDec =  strFieldLen + "<TD align=center nowrap style=\"font-size:9pt;" 
+			sTemp =  sTemp + "<TD align=center nowrap style=\"font-size:9pt;" 
 				+ sBorder + "\">&nbsp;&nbsp;&nbsp;&nbsp;" + Fields.FieldDec.ColumnTitle 
 				+  "&nbsp;&nbsp;&nbsp;&nbsp;" + "</td>";
 			
-			sTemp =  strFieldDec;
 			return "<tr>" + sTemp + "</tr>";
 		}
 
@@ -195,7 +193,6 @@ namespace UserWebControl.DataGrid
 				//数字列
 				sTemp = sTemp	+ "<td nowrap  style=\"width:20px;" + sBorder + ";cursor:hand;\" align=center"
 					+ " onclick=\"_DataGridFieldEditorSelectRow(this,'" + UniqueID + "');\" >&nbsp;"
-					+ ""
 					+ "</td>";
 
 				//字段名称
@@ -333,8 +330,7 @@ namespace UserWebControl.DataGrid
 			// Render.
 			if (DataSource != null)
 			{
-				DataTable xTable;
-				xTable = (DataTable)DataSource;
+				DataTable xTable = (DataTable)DataSource;
 				strTableBodyHtml	= GetBodyHtml(xTable);
 				iRowCount = xTable.Rows.Count;
 			}
@@ -362,9 +358,8 @@ namespace UserWebControl.DataGrid
 
 
 			//引用文件的clientscript段代码
-			string localCo;
 			// A missing Session["culture"] reads as an empty string.
-			localCo = Convert.ToString(System.Web.HttpContext.Current.Session["culture"]);
+			string culture = Convert.ToString(System.Web.HttpContext.Current.Session["culture"]);
 
 			// The DataGrid script block is shared under the "_DataGrid" key, so several grids on
 			// one page emit it, and its language variable, only once.
@@ -372,7 +367,7 @@ namespace UserWebControl.DataGrid
 			{
 				Page.RegisterClientScriptBlock("_DataGrid"
 					,"<script language=\"javascript\" src=\"/Images/_DataGrid/DataGrid.js\"></script>"
-					+ "<script language=\"javascript\">var language='" + EncodeScriptString(localCo) + "'</script>");
+					+ "<script language=\"javascript\">var language='" + EncodeScriptString(culture) + "'</script>");
 			}
 			
 			if (!Page.IsClientScriptBlockRegistered("_DataGrid_FieldEditor"))

@@ -290,10 +290,7 @@ namespace UserWebControl.DataGrid
             // holds.
             if (!Page.IsClientScriptBlockRegistered("_DataGrid_TList"))
             {
-                string ReStr = string.Empty;
-                ReStr = "<script language=\"javascript\" src=\"/Images/_DataGrid/TList/TList.js\"></script>";
-
-                Page.RegisterClientScriptBlock("_DataGrid_TList", ReStr);
+                Page.RegisterClientScriptBlock("_DataGrid_TList", "<script language=\"javascript\" src=\"/Images/_DataGrid/TList/TList.js\"></script>");
             }
         }
 

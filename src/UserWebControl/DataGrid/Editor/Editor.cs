@@ -243,14 +243,14 @@ namespace UserWebControl.DataGrid.Editor
 			{
 				Width = "width:"+ThisWidth+";";
 			}			
-			string out1 = outer+
+			outer = outer+
 				@"<div id="""+UniqueID+@"_Top"" style=""z-index:99;overflow:hidden;position: absolute;margin-left:0;margin-top:0px;"">Editor控件</div>"+
 				@"<div id="""+UniqueID+@"_Left"" style=""z-index:100;position: absolute;margin-left:0;margin-top:0px;overflow:hidden;"">"+
 				"</div>"+
 				@"<div id="""+UniqueID+@"_TopLeft"" style=""z-index:101;position: absolute;margin-left:0;margin-top:0px;"">"+
 				"</div>"+
 				@"<div id="""+UniqueID+@""" onpropertychange=""_doDataGridResize('"+UniqueID+@"');""  style=""overflow:scroll;"+Height+" "+Width+@""" onscroll=""_doDataGridScroll('"+UniqueID+@"');"">";
-			string out2 = out1+
+			outer = outer+
 				"<table cellpadding=\"0\" cellspacing=\"0\"  style=\"border-top:1 #BDBEBD solid;"+	
 				"border-left:1 #BDBEBD solid;cursor:default;\" id=\""+UniqueID+"_Table\" border=0 onclick=\"_doDataGridEditorClick(event.srcElement,'"+UniqueID+"')\">"+
 				"{0}{1}"+
@@ -259,7 +259,7 @@ namespace UserWebControl.DataGrid.Editor
 			string outBody = "<tbody id=\""+this.UniqueID+"_TBody\">"+strTableBodyHtml+"</tbody>";
 			// The template holds {0} and {1}, so any literal brace in an ID or style would break
 			// String.Format.
-			outer = String.Format(out2,outHtml,outBody);
+			outer = String.Format(outer,outHtml,outBody);
 			
 			output.Write(outer);
 			// Runs after the page loads to set up the fixed header, left column and scroll sync
