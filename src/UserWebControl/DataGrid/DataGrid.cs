@@ -537,7 +537,7 @@ namespace UserWebControl.DataGrid
             //表格颜色
             string strStyle = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #d8d8d8 solid;border-right:1 #d8d8d8 solid;";
 
-            string[] List = (string[])ViewState["_List"];
+            string[] DisabledList = (string[])ViewState["_List"];
 
             // 已选中项
             string[] SelectedList = (string[])ViewState["_SelectedList"];
@@ -614,7 +614,7 @@ namespace UserWebControl.DataGrid
                             if (Identify > 0 && j == Identify - 1)
                             {
                                 //是否已经禁用显示灰色
-                                bool IsDisableIdentify = Exists(List, oRoot.Item(i).ChildNodes.Item(j).InnerText);
+                                bool IsDisableIdentify = Exists(DisabledList, oRoot.Item(i).ChildNodes.Item(j).InnerText);
 
                                 //是否需要选中
                                 bool IsCheck = Exists(SelectedList, oRoot.Item(i).ChildNodes.Item(j).InnerText);

@@ -107,7 +107,7 @@ namespace UserWebControl.DataGrid
             Level++;
             
 
-            string information = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #EFEFDE solid;border-right:1 #EFEFDE solid;";
+            string sStyle = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #EFEFDE solid;border-right:1 #EFEFDE solid;";
 
             #region 加入缩进的定长表格
             // Only the first row gets the 20px indent cell. Its rowspan of MaxLevel runs it down
@@ -116,7 +116,7 @@ namespace UserWebControl.DataGrid
             {
                 strLevelList[Level - 1] = strLevelList[Level - 1] +
                     "<td rowspan=" + MaxLevel.ToString() +
-                    " style=\"width:20px;" + information + "\">&nbsp;</td>";
+                    " style=\"width:20px;" + sStyle + "\">&nbsp;</td>";
             }
             #endregion
 
@@ -137,7 +137,7 @@ namespace UserWebControl.DataGrid
 
                     strLevelList[Level - 1] = strLevelList[Level - 1] +
                         "<td nowrap colspan=" + n.ToString() +                        
-                        " align=center style=\"height:24px;font-size:9pt;" + information + "\">&nbsp;" +
+                        " align=center style=\"height:24px;font-size:9pt;" + sStyle + "\">&nbsp;" +
                         xmlList.Item(i).Name + "&nbsp;</td>";
                     getHead(xmlList.Item(i).ChildNodes, Level);
                 }
@@ -152,7 +152,7 @@ namespace UserWebControl.DataGrid
                     // level 1 spans 3 rows and a leaf at level 2 spans 2.
                     strLevelList[Level - 1] = strLevelList[Level - 1] +
                         "<td nowrap rowspan=" + (MaxLevel - Level + 1) +                         
-                        " align=center style=\"height:24px;font-size:9pt;" + information + "\">&nbsp;" +
+                        " align=center style=\"height:24px;font-size:9pt;" + sStyle + "\">&nbsp;" +
                         xmlList.Item(i).Name + "&nbsp;</td>";
                 }
             }
@@ -184,38 +184,38 @@ namespace UserWebControl.DataGrid
             {
                 return string.Empty;
             }
-            string information = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #EFEFDE solid;border-right:1 #EFEFDE solid;";
+            string sStyle = "border-left:1 #FFFFFF solid;border-top:1 #FFFFFF solid;border-bottom:1 #EFEFDE solid;border-right:1 #EFEFDE solid;";
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.XmlResolver = null;
             // Body 为若干并列的行节点，加根节点后解析
             xmldoc.LoadXml("<root>" + Body + "</root>");
             XmlNodeList xmlList = xmldoc.DocumentElement.ChildNodes;
-            string strInformation = string.Empty;
+            string retVal = string.Empty;
             for (int j = 0; j < xmlList.Count; j++)
             {
                 if (xmlList.Item(j).HasChildNodes)
                 {
-                    strInformation += "<tr style=\"height:24px;\">" +
-                        "<td nowrap style=\"width:20px;" + information + "\" align=center>" + (j + 1) + "</td>";
+                    retVal += "<tr style=\"height:24px;\">" +
+                        "<td nowrap style=\"width:20px;" + sStyle + "\" align=center>" + (j + 1) + "</td>";
                     // _maxCount 含序号列，故数据列少一个；子节点不足的行以空单元格补齐
                     for (int i = 0; i < _maxCount - 1; i++)
                     {
                         if (i >= xmlList.Item(j).ChildNodes.Count)
                         {
-                            strInformation += "<td style=\"" + information + "\">&nbsp;</td>";
+                            retVal += "<td style=\"" + sStyle + "\">&nbsp;</td>";
                         }
                         else
                         {
                             XmlNode xmlNode = xmlList.Item(j).ChildNodes.Item(i);
-                            strInformation += "<td nowrap style=\"font-size:9pt;" + information + "\">" +
+                            retVal += "<td nowrap style=\"font-size:9pt;" + sStyle + "\">" +
                                 "<input type=\"text\" name=\"_" + this.UniqueID + xmlNode.Name + "\" value=\"" +
                                 HttpUtility.HtmlEncode(xmlNode.InnerText) + "\"></td>";
                         }
                     }
-                    strInformation += "</tr>";
+                    retVal += "</tr>";
                 }
             }
-            return strInformation;
+            return retVal;
         }
 
         /// <summary>
@@ -242,13 +242,13 @@ namespace UserWebControl.DataGrid
                 // concatenation treats null as empty.
                 strLevelList = new string[MaxLevel];                
                 getHead(xmlList, 0);
-                string strInformation = string.Empty;
+                string retVal = string.Empty;
                 // Each level's cells are wrapped in a row, in order from the top level down.
                 for (int i = 0; i < MaxLevel; i++)
                 {
-                    strInformation += "<tr>" + strLevelList[i] + "</tr>";
+                    retVal += "<tr>" + strLevelList[i] + "</tr>";
                 }
-                return strInformation;                            
+                return retVal;                            
             }
             else
             {              

@@ -52,7 +52,7 @@ namespace UserWebControl.DataGrid
                 {
                     // A branch header spans as many columns as Xml.getSubNodeCount reports for it,
                     // and its children fill the rows below.
-                    int count = UserWebControl.DataGrid.Xml.getSubNodeCount(xmlList.Item(i),0);
+                    int count = Xml.getSubNodeCount(xmlList.Item(i),0);
                     if (Level == 1)
                     {
                         // Only top-level nodes add to _maxCount, so nested columns are counted

@@ -62,7 +62,7 @@ namespace UserWebControl.DataGrid.Editor
 			// Builds one table row per child element that has children of its own; text-only or
 			// empty children are skipped.
 			string strValue = string.Empty;
-			string tdIndex=string.Empty+"border-left:1 #FFFFFF solid;"+
+			string strTdStyle=string.Empty+"border-left:1 #FFFFFF solid;"+
 				"border-top:1 #FFFFFF solid;"+
 				"border-bottom:1 #EFEFDE solid;"+
 				"border-right:1 #EFEFDE solid;";
@@ -80,7 +80,7 @@ namespace UserWebControl.DataGrid.Editor
 					strValue+=@"<tr style=""height:24px;"" ID="""+strID +@""">";
 					// The first cell is the 1-based position in the node list, so skipped nodes
 					// still use up a number.
-					strValue = strValue+"<td nowrap  style=\"width:20px;"+tdIndex+"\" align=center>"+(i+1)+"</td>";
+					strValue = strValue+"<td nowrap  style=\"width:20px;"+strTdStyle+"\" align=center>"+(i+1)+"</td>";
 					for(int j=0;j<oRoot.Item(i).ChildNodes.Count;j++)
 					{
 						string strAttr = string.Empty;
@@ -96,7 +96,7 @@ namespace UserWebControl.DataGrid.Editor
 						{
 							// An empty cell gets a non-breaking space so the cell keeps its
 							// borders.
-							strValue = strValue+@"<td nowrap style=""font-size:9pt;"+tdIndex+@""" "+ strAttr+@">"+
+							strValue = strValue+@"<td nowrap style=""font-size:9pt;"+strTdStyle+@""" "+ strAttr+@">"+
 							(oRoot.Item(i).ChildNodes.Item(j).InnerText.Equals(string.Empty)?"&nbsp;":HttpUtility.HtmlEncode(oRoot.Item(i).ChildNodes.Item(j).InnerText))+"</td>";
 						}
 					}
