@@ -159,7 +159,7 @@ namespace UserWebControl.DataGrid
                                 {
                                     // The first data cell is indented by four spaces per level.
                                     // Level 2 gives eight non-breaking spaces.
-                                    for (int n = 0; n < Convert.ToInt16(sLevel); n++)
+                                    for (int n = 0; n < iLevel; n++)
                                     {
                                         retVal = retVal + "&nbsp;&nbsp;&nbsp;&nbsp;";
                                     }
